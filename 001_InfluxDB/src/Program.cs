@@ -24,7 +24,7 @@ namespace InfluxDB
         {
             // Logging is configured first so install and uninstall outcomes are recorded;
             // BaseDirectory keeps the config lookup independent of the working directory.
-            XmlConfigurator.Configure(new FileInfo(AppDomain.CurrentDomain.BaseDirectory + "log4net.config"));
+            XmlConfigurator.Configure(new FileInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log4net.config")));
 
             if (Args != null && Args.Length > 0)
             {
