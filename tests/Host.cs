@@ -56,12 +56,9 @@ namespace Tests
                         if (Up && Response.StatusCode == HttpStatusCode.NoContent) return true;
                     }
                 }
-                catch (WebException) when (!Up)
-                {
-                    return true;
-                }
                 catch (WebException)
                 {
+                    if (!Up) return true;
                 }
                 Thread.Sleep(500);
             }
