@@ -38,7 +38,12 @@ namespace InfluxDB
         protected override void OnStop()
         {
             d_logger.Debug("Stopping influxd");
-            d_influxd.Kill();
+            // influxd may have exited on its own (a port in use, a bad config); Kill would then
+            // throw and the service could not be stopped.
+            if (!d_influxd.HasExited)
+            {
+                d_influxd.Kill();
+            }
             d_influxd.WaitForExit();
             d_influxd.Dispose();
         }

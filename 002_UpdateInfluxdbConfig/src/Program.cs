@@ -14,9 +14,9 @@ namespace UpdateInfluxdbConfig
                 // The root of C: is left as is, so only the service is registered.
                 if (args[0] != "C:\\") {
            
-                    // Drops one trailing backslash so "D:\" becomes "D:" before combining;
-                    // Path.Combine then yields "D:data", a drive-relative path.
-                    if (args[0].Last() == '\\') {
+                    // Drops one trailing backslash, but not a drive root's: "D:" would make
+                    // Path.Combine yield "D:data", a path relative to the drive's current folder.
+                    if (args[0].Last() == '\\' && !args[0].EndsWith(":\\")) {
                         args[0] = args[0].Substring(0, args[0].Length - 1);
                     }
                     
@@ -69,11 +69,11 @@ namespace UpdateInfluxdbConfig
                             sb.AppendLine(line);
                         }
                         else {
-                            // Keeps only the last '/' segment of the old quoted value and puts it
+                            // Keeps only the last '/' or '\' segment of the old quoted value and puts it
                             // under the new root, e.g. "/var/lib/influxdb/data" with root "D:\db"
                             // becomes "D:\db\data"; backslashes are then doubled so the quoted
                             // string stays a valid escaped path.
-                            string tempp = Path.Combine(dbPath, all[1].Split('/').Last()).Replace("\\","\\\\");
+                            string tempp = Path.Combine(dbPath, all[1].Split('/', '\\').Last()).Replace("\\","\\\\");
                             
                             all[1] = tempp;
                             sb.AppendLine(string.Join("\"",all));
