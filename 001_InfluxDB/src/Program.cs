@@ -80,8 +80,7 @@ namespace InfluxDB
             StartInstall.Installers.Add(StartAssemblyInstaller);
             // The install log path is relative, so it lands under the current working directory,
             // not the executable folder.
-            InstallContext DBContext = new InstallContext("Logs\\Install.txt", StartParam.ToArray());
-            StartInstall.Context = DBContext;
+            StartInstall.Context = new InstallContext("Logs\\Install.txt", StartParam.ToArray());
 
             try
             {
