@@ -73,9 +73,7 @@ namespace UpdateInfluxdbConfig
                             // under the new root, e.g. "/var/lib/influxdb/data" with root "D:\db"
                             // becomes "D:\db\data"; backslashes are then doubled so the quoted
                             // string stays a valid escaped path.
-                            string tempp = Path.Combine(dbPath, all[1].Split('/', '\\').Last()).Replace("\\","\\\\");
-                            
-                            all[1] = tempp;
+                            all[1] = Path.Combine(dbPath, all[1].Split('/', '\\').Last()).Replace("\\","\\\\");
                             sb.AppendLine(string.Join("\"",all));
                         }
                     }
